@@ -1,0 +1,27 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Abre el canal WCF (net.tcp con sesion) hacia el servidor de aplicaciones Kactus
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        #region Constructor
+        /// <param name="valueA">URL del servidor de aplicaciones (net.tcp://localhost/KNmTaskiWCF)</param>
+        /// <param name="valueB">Puerto del servidor de aplicaciones (8523)</param>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            UriBuilder direccion = new UriBuilder(valueA);
+            direccion.Port = int.Parse(valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(direccion.Uri));
+            Channel = factory.CreateChannel();
+        }
+        #endregion
+
+        #region Miembros
+        public T Channel { get; private set; }
+        #endregion
+    }
+}
