@@ -67,10 +67,7 @@ namespace KNmTaskiBD
             }
             catch (TimeoutException e)
             {
-                InicializaServer();
-                objRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (objRetorno == null) objRetorno = DBNull.Value;
-                return objRetorno;
+                throw new COMException(e.GetType().FullName + this.Message);
             }
 
             catch (Exception x)
@@ -286,13 +283,13 @@ namespace KNmTaskiBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -485,14 +482,9 @@ namespace KNmTaskiBD
                 pDataOUT = _dataOUT;
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
-                InicializaServer();
-                object[] _data = (object[])pDataIN;
-                object[] _dataOUT;
-                int result = com.EjecutarSQL(_data, out _dataOUT, out pStError);
-                pDataOUT = _dataOUT;
-                return result;
+                throw new COMException(e.GetType().FullName + "  " + this.Message);
             }
             catch (Exception e)
             {

@@ -15,7 +15,7 @@ namespace KactusDiscovery
         {
             UriBuilder direccion = new UriBuilder(valueA);
             direccion.Port = int.Parse(valueB);
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(direccion.Uri));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress(direccion.Uri));
             Channel = factory.CreateChannel();
         }
         #endregion

@@ -31,7 +31,7 @@ namespace KNmTaskiWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKNmTaski));
-            host.AddServiceEndpoint(typeof(IKNmTaskiWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmTaskiWCF");
+            host.AddServiceEndpoint(typeof(IKNmTaskiWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KNmTaskiWCF");
             host.Open();
             return host;
         }

@@ -66,6 +66,9 @@ namespace KNmTaskiBD.Tests
 
             Assert.Equal(1, Login("", out salida, out error));
             Assert.Equal("Falta el codigo de objeto o el nombre de la base de datos", error);
+
+            Reiniciar();
+            Assert.Equal(1, Login("KACTUS", out salida, out error));
         }
 
         [Fact]
@@ -101,6 +104,9 @@ namespace KNmTaskiBD.Tests
             Assert.Equal("1;Ana", servidor.AS_RowRequest("escritura", "1;Ana", 1, ref owner));
             servidor.AS_Execute("escritura", "DELETE FROM EMPLEADOS", ref parametros, ref owner);
             Assert.Equal("DELETE FROM EMPLEADOS", parametros);
+
+            Reiniciar();
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => servidor.AS_ApplyUpdates("escritura", "2;Luis", 0, out errores, ref owner)).Message);
         }
 
         [Fact]
@@ -160,6 +166,9 @@ namespace KNmTaskiBD.Tests
             Assert.Equal(1, servidor.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
             Assert.Equal(new object[] { "SELECT 1" }, (object[])salida);
             Assert.Equal("", error);
+
+            Reiniciar();
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => servidor.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error)).Message);
         }
 
         [Fact]
@@ -183,16 +192,12 @@ namespace KNmTaskiBD.Tests
         public void SesionPerdida_IngresaDeNuevoYRepiteLaLlamada()
         {
             Login();
-            object owner = "", parametros = DBNull.Value, salida;
+            object owner = "", parametros = DBNull.Value;
             int errores, registros;
-            string error;
             servidor.AS_ApplyUpdates("reconexion", "1;Ana", 0, out errores, ref owner);
 
             Reiniciar();
             Assert.Equal("1;Ana", servidor.AS_GetRecords("reconexion", -1, out registros, 0, "", ref parametros, ref owner));
-            Reiniciar();
-            Assert.Equal(1, servidor.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
-            Assert.Equal(new object[] { "SELECT 1" }, (object[])salida);
         }
 
         [Fact]
