@@ -7,7 +7,7 @@ namespace KNmTaskiBD
      ComVisible(true)]
     public interface IAppServerBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStUrl, string pStPuerto);
         /// <summary>
         /// Proceso para Conectar Framework y SQL
         /// </summary>

@@ -21,7 +21,7 @@ namespace KNmTaskiBD
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_url, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -32,14 +32,14 @@ namespace KNmTaskiBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_url;
+        string g_puerto;
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStUrl, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmTaskiWCF>(valueA, valueB).Channel;
+            g_url = pStUrl;
+            g_puerto = pStPuerto;
+            com = new ServiceWrapper<IKNmTaskiWCF>(pStUrl, pStPuerto).Channel;
         }
         #endregion
 

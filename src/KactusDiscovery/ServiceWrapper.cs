@@ -9,12 +9,12 @@ namespace KactusDiscovery
     public class ServiceWrapper<T>
     {
         #region Constructor
-        /// <param name="valueA">URL del servidor de aplicaciones (net.tcp://localhost/KNmTaskiWCF)</param>
-        /// <param name="valueB">Puerto del servidor de aplicaciones (8523)</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="pStUrl">URL del servidor de aplicaciones (net.tcp://localhost/KNmTaskiWCF)</param>
+        /// <param name="pStPuerto">Puerto del servidor de aplicaciones (8523)</param>
+        public ServiceWrapper(string pStUrl, string pStPuerto)
         {
-            UriBuilder direccion = new UriBuilder(valueA);
-            direccion.Port = int.Parse(valueB);
+            UriBuilder direccion = new UriBuilder(pStUrl);
+            direccion.Port = int.Parse(pStPuerto);
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress(direccion.Uri));
             Channel = factory.CreateChannel();
         }
