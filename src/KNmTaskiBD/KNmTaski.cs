@@ -58,7 +58,7 @@ namespace KNmTaskiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 objRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -86,7 +86,7 @@ namespace KNmTaskiBD
                 Params = "";
 
             object[] _params;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 _params = (object[])Params;
             else
             {
@@ -105,14 +105,14 @@ namespace KNmTaskiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _params, ref OwnerData);
                 Params = "";
                 return result;
             }
-            catch (TimeoutException e)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _params, ref OwnerData);
@@ -144,7 +144,7 @@ namespace KNmTaskiBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException e)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, _data);
@@ -310,9 +310,9 @@ namespace KNmTaskiBD
 
             try
             {
-                object[] data1;
-                int result = com.Generic(_data, out data1);
-                pDataOUT = data1;
+                object[] _dataOUT;
+                int result = com.Generic(_data, out _dataOUT);
+                pDataOUT = _dataOUT;
                 return result;
             }
             catch (FaultException e) 
@@ -413,8 +413,7 @@ namespace KNmTaskiBD
             try
             {
                 object[] _data = (object[])pDataIN;
-                int result = com.GenerarRMT(_data);
-                return result;
+                return com.GenerarRMT(_data);
             }
             catch (FaultException e)
             {
